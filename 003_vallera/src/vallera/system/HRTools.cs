@@ -331,7 +331,7 @@ namespace vallera.system {
                 return pluginToUIName[plugin];
             }
             // Requires a "GUI" form type in the plugin's root namespace; throws if it is missing.
-            Type t = plugin.GetType(plugin.GetName().Name + ".GUI", true);
+            Type t = plugin.GetType(GetNSName(plugin.GetName().Name) + ".GUI", true);
             ConstructorInfo ci, ci2;
             ci = t.GetConstructor(new Type[] { typeof(bool) });
             ci2 = t.GetConstructor(new Type[0]);

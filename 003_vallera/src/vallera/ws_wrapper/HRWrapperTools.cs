@@ -48,12 +48,12 @@ namespace vallera.ws_wrapper
             }
         }
 
-        public static object SuperWrapperSupportWS(String methodName, Object[] parameters)
+        public static object SuperWrapperSupportWS(String methodName, params Object[] parameters)
         {
             return SuperWrapper(methodName, parameters, "SupportWS");
         }
 
-        public static object SuperWrapperElemFactoryWS(String methodName, Object[] parameters)
+        public static object SuperWrapperElemFactoryWS(String methodName, params Object[] parameters)
         {
             return SuperWrapper(methodName, parameters, "ElemFactoryWS");
         }
