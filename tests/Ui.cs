@@ -17,6 +17,7 @@ namespace tests
         public Queue<DialogResult> answers = new Queue<DialogResult>();
         public Action<Form> onForm;
         private Timer timer = new Timer();
+        private List<Form> handled = new List<Form>();
         private DateTime start = DateTime.Now;
 
         public Ui(Action<Form> formHandler = null)
@@ -45,9 +46,12 @@ namespace tests
             {
                 top.Close();
             }
-            else
+            else if (!handled.Contains(top))
             {
-                onForm(top);
+                // Run outside Tick, so message boxes the handler opens get their own ticks.
+                handled.Add(top);
+                Form form = top;
+                top.BeginInvoke((MethodInvoker)delegate { onForm(form); });
             }
         }
 
