@@ -173,5 +173,17 @@ namespace tests
                 Assert.Equal("Compile time error: Unknown name mine", ui.messages[0]);
             }
         }
+    
+        [Fact]
+        public void ArraysSwitchGenericsAndCharEscapes()
+        {
+            string members = "static int size = 3;\nstatic string[] names = {\"a\", \"b\"};\nstatic bool[] flags = new bool[size];\n";
+            string body = "int[] n = new int[] {4, 5};\nstring r = \"\";\nfor (int i = 0; i < 3; i++)\n{\nswitch (i)\n{\n" +
+                "case 0:\n{\nr += \"zero\";\nbreak;\n}\ncase 1:\ncase 2:\nr += \"+\" + i;\nbreak;\n}\n}\n" +
+                "System.Collections.Generic.Dictionary<string, int[]> d = new System.Collections.Generic.Dictionary<string, int[]>();\n" +
+                "d[\"k\"] = n;\nd[\"k\"][1] += 10;\n" +
+                "Console.WriteLine(r + \"|\" + names[1] + flags.Length + flags[2] + \"|\" + n[1] + \"|\" + \"a^b\".Split('^')[1] + '\\\\' + ' ' + '\\'');";
+            Assert.Equal("zero+1+2|b3False|15|b\\ '", Output(Script(body, members)));
+        }
     }
 }

@@ -18,11 +18,13 @@ namespace tests
         public Action<Form> onForm;
         private Timer timer = new Timer();
         private List<Form> handled = new List<Form>();
+        private Control invoker = new Control();
         private DateTime start = DateTime.Now;
 
         public Ui(Action<Form> formHandler = null)
         {
             onForm = formHandler;
+            invoker.CreateControl();
             timer.Interval = 50;
             timer.Tick += Tick;
             timer.Start();
@@ -51,7 +53,11 @@ namespace tests
                 // Run outside Tick, so message boxes the handler opens get their own ticks.
                 handled.Add(top);
                 Form form = top;
-                top.BeginInvoke((MethodInvoker)delegate { onForm(form); });
+                invoker.BeginInvoke((MethodInvoker)delegate
+                    {
+                        onForm(form);
+                        handled.Remove(form);
+                    });
             }
         }
 
@@ -59,6 +65,7 @@ namespace tests
         {
             timer.Stop();
             timer.Dispose();
+            invoker.Dispose();
         }
 
         /// <summary>
@@ -73,6 +80,21 @@ namespace tests
                 if (found != null) return found;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Types path as the file name of an open or save dialog and presses its button.
+        /// </summary>
+        public static void ChooseFile(Form dialog, string path)
+        {
+            foreach (Control c in dialog.Controls)
+            {
+                if (c.GetType() == typeof(ComboBox) && !c.Text.Contains("*")) c.Text = path;
+            }
+            foreach (Control c in dialog.Controls)
+            {
+                if (c is Button && (c.Text == "Open" || c.Text == "Save")) ((Button)c).PerformClick();
+            }
         }
 
         public static MenuItem Menu(Menu menu, params string[] path)

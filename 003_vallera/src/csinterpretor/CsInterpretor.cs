@@ -178,6 +178,12 @@ namespace csinterpretor
                     int pos = 0, len = 0, endPos = 0;
                     tokeniser.GetTokenPos(i, ref pos, ref len);
                     tokeniser.GetTokenPos(j, ref endPos, ref len);
+                    if (endPos == pos + 2 && script[pos + 1] == '\\' && j + 1 < n && tokeniser.GetTokenAt(j + 1) == "'")
+                    {
+                        // '\'' : the quote after the backslash is the char itself.
+                        j++;
+                        tokeniser.GetTokenPos(j, ref endPos, ref len);
+                    }
                     literals.Add(DecodeChar(script.Substring(pos + 1, endPos - pos - 1), i));
                     i = j;
                 }
