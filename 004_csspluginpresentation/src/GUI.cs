@@ -21,7 +21,9 @@ namespace css_plugin
     private string output = "";
 
     public GUI() {
-      foreach (string file in FileIO.GetFileIO().GetFiles(HRConfig.pluginsFolder, "css"))
+      string[] files = FileIO.GetFileIO().GetFiles(HRConfig.pluginsFolder, "css");
+      Array.Sort(files);
+      foreach (string file in files)
       {
         MenuItem item = new MenuItem(HRTools.GetFileWithoutExtensionAndPath(file));
         string path = file;
