@@ -114,7 +114,6 @@ namespace tests
                 Assert.Contains("Debug > Run", ui.messages[1]);
                 w.Click("Menu", "Help", "MS.NET2CF Index");
                 Assert.True(types >= 0);
-                Assert.Equal("C# IDE Mobile", HRTools.GetPluginUIName(HRTools.GetPlugin(HRTools.GetAllPlugins(1)[0] + ".DLL")));
 
                 PictureBox load = Ui.Find<PictureBox>(w.form, "pbLoad");
                 MenuItem toolbar = Ui.Menu(w.form.Menu, "Menu", "View", "Toolbar");

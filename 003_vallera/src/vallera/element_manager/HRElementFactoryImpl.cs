@@ -197,12 +197,13 @@ namespace vallera.element_manager
                 {
                     elementFiles2.Remove(name);
                     DataRow[] dr = searchOptimise.Select("FileName = '" + EscapeFilterValue(name) + "'");
-                    // Throws unless exactly one row matches, including when no row matches.
-                    if (dr.Length != 1)
+                    // No row is left when the element was already deleted (a rollback that
+                    // removed its last history).
+                    if (dr.Length > 1)
                     {
                         throw new HRException("Found two entries in searchOptimise for " + name, false);
                     }
-                    searchOptimise.Rows.Remove(dr[0]);
+                    if (dr.Length == 1) searchOptimise.Rows.Remove(dr[0]);
                 }
             }
         }
@@ -231,8 +232,9 @@ namespace vallera.element_manager
         }
 
         /// <summary>
-        /// Builds a filter from an exact Corp match and from FileName substring matches on the
-        /// metas, joined with AND. When both are absent the filter is empty and every row comes
+        /// Builds a filter from the Corp (equal, or either one a '/'-separated ancestor of the
+        /// other, as the searches match it) and from FileName substring matches on the metas,
+        /// joined with AND. When both are absent the filter is empty and every row comes
         /// back. With ui true the results take the form "Name(FileName)".
         /// </summary>
         private string[] GetElementFilesUI(bool ui, string[] metas, string corp)
@@ -240,7 +242,12 @@ namespace vallera.element_manager
             string con1 = null;
             if (corp != null)
             {
-                con1 = "(Corp = '" + EscapeFilterValue(corp) + "')";
+                con1 = "(Corp = '" + EscapeFilterValue(corp) + "' OR Corp LIKE '" + EscapeFilterValue(corp) + "/*'";
+                for (int i = corp.IndexOf('/'); i > 0; i = corp.IndexOf('/', i + 1))
+                {
+                    con1 += " OR Corp = '" + EscapeFilterValue(corp.Substring(0, i)) + "'";
+                }
+                con1 += ")";
             }
             string con2 = null;
             if (metas != null && metas.Length > 0)
@@ -250,7 +257,7 @@ namespace vallera.element_manager
                 con2 += "(FileName LIKE '*" + EscapeFilterValue(metas[0]) + "*'";
                 for (int i = 1 ; i < metas.Length; i++)
                 {
-                    con2 += " OR FileName LIKE '*" + EscapeFilterValue(metas[0]) + "*'";
+                    con2 += " OR FileName LIKE '*" + EscapeFilterValue(metas[i]) + "*'";
                 }
                 con2 += ")";
             }
@@ -478,12 +485,9 @@ namespace vallera.element_manager
                             }
 
                         }
-                        // The expected value is always compiled as a regex, even in modes 0 and 2,
-                        // so text that is not a valid pattern throws in every mode.
-                        System.Text.RegularExpressions.Regex r =
-                            new System.Text.RegularExpressions.Regex(matcher[i][1]);
+                        // Only mode 1 reads the expected value as a regex.
                         if ((mode == 0 && hr.GetEntryValueAt(hrEntry) != matcher[i][1])
-                        || (mode == 1 && r.IsMatch(hr.GetEntryValueAt(hrEntry)) == false)
+                        || (mode == 1 && System.Text.RegularExpressions.Regex.IsMatch(hr.GetEntryValueAt(hrEntry), matcher[i][1]) == false)
                         || (mode == 2 && hr.GetEntryValueAt(hrEntry).IndexOf(matcher[i][1],
                         StringComparison.OrdinalIgnoreCase) < 0))
                         {
@@ -509,8 +513,8 @@ namespace vallera.element_manager
         }
 
         /// <summary>
-        /// Finds the Link1to1 records with the given name. For each one it returns the other end of
-        /// the link, meaning whichever ElementIN differs from linkedTo.
+        /// Finds the Link1to1 records with the given name that hold linkedTo. For each one it returns
+        /// the other end of the link, meaning whichever ElementIN differs from linkedTo.
         /// </summary>
         public string[] GetElementFilesLinkedTo(string linkedToUI, string name)
         {
@@ -525,6 +529,8 @@ namespace vallera.element_manager
             for (int i = 0; i < l1to1s.Length; i++)
             {
                 HRElementImpl hr = new HRElementImpl(GetElementUI(l1to1s[i]));
+                if (linkedTo != hr.GetEntryValueAt("HRE/Link1to1/ElementIN1") &&
+                    linkedTo != hr.GetEntryValueAt("HRE/Link1to1/ElementIN2")) continue;
                 if (linkedTo != hr.GetEntryValueAt("HRE/Link1to1/ElementIN1"))
                 {
                     linked.Add(hr.GetEntryValueAt("HRE/Link1to1/ElementIN1"));

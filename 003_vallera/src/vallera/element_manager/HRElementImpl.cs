@@ -1217,9 +1217,7 @@ namespace vallera.element_manager
                         }
                         for (int j = 0; j < listelt.Attributes.Count; j++)
                         {
-                            // Appending a template attribute moves it out of listelt's collection,
-                            // so the next index skips one attribute.
-                            nv.Attributes.Append(listelt.Attributes[j]);
+                            nv.Attributes.Append((XmlAttribute)listelt.Attributes[j].CloneNode(true));
                         }
                         elementNode.AppendChild(nv);
                     }

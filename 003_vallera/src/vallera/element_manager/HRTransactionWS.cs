@@ -129,7 +129,7 @@ namespace vallera.element_manager
 
         public void SaveElem(HRElementImpl elem, String user)
         {
-            HRTools.GetHRElemFactoryWS().SaveElementUI(user, elem.GetUI(), elem.SerialiseHRElementImpl(), null);
+            HRTools.GetHRElemFactoryWS().SaveElementUI(user, elem.GetUI(), elem.SerialiseHRElementImpl(), Get());
             Add(elem.GetUI());
         }
 

@@ -6,7 +6,8 @@ namespace vallera.system
 {
     /// <summary>
     /// Plain file access for the element store. A missing folder lists as empty and is created
-    /// when a file is written into it.
+    /// when a file is written into it. Names are matched without regard to letter case, as the
+    /// callers expect (Instantiate("Common") reads common.xml).
     /// </summary>
     public class FileIO
     {
@@ -25,11 +26,12 @@ namespace vallera.system
 
         public bool ExistsFile(string path)
         {
-            return File.Exists(path);
+            return File.Exists(Existing(path));
         }
 
         public bool DeleteFile(string path)
         {
+            path = Existing(path);
             if (!File.Exists(path)) return false;
             File.Delete(path);
             return true;
@@ -37,14 +39,29 @@ namespace vallera.system
 
         public byte[] ReadFile(string path)
         {
-            return File.ReadAllBytes(path);
+            return File.ReadAllBytes(Existing(path));
         }
 
         public bool ReadFile(string path, XmlDocument doc)
         {
+            path = Existing(path);
             if (!File.Exists(path)) return false;
             doc.Load(path);
             return true;
+        }
+
+        /// <summary>
+        /// The file of that name in any letter case, or path itself when there is none.
+        /// </summary>
+        private static string Existing(string path)
+        {
+            string folder = Path.GetDirectoryName(path);
+            if (File.Exists(path) || !Directory.Exists(folder)) return path;
+            foreach (string file in Directory.GetFiles(folder))
+            {
+                if (string.Equals(Path.GetFileName(file), Path.GetFileName(path), StringComparison.OrdinalIgnoreCase)) return file;
+            }
+            return path;
         }
 
         public void WriteFile(string path, byte[] bytes)

@@ -73,7 +73,7 @@ namespace vallera.system {
 
         public static void GetAllNodesRecursive(XmlNode root, List<XmlNode> nodes) {
             if (root == null) return;
-            XmlNodeList l = root.SelectNodes("//*");
+            XmlNodeList l = root.SelectNodes("descendant-or-self::*");
             foreach (XmlNode n in l) nodes.Add(n);
         }
 
