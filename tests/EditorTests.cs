@@ -109,8 +109,8 @@ namespace tests
                 }))
             {
                 w.Click("Menu", "Help", "About");
-                Assert.Equal("About: C# IDE Mobile " + HRTools.pelranoDllVersion, ui.messages[0]);
-                w.Click("Menu", "Help", "C# IDE Mobile Manual");
+                Assert.Equal("About: " + w.form.Text + " " + HRTools.pelranoDllVersion, ui.messages[0]);
+                w.Click("Menu", "Help", w.form.Text + " Manual");
                 Assert.Contains("Debug > Run", ui.messages[1]);
                 w.Click("Menu", "Help", "MS.NET2CF Index");
                 Assert.True(types >= 0);

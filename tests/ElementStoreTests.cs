@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using vallera.element_manager;
 using vallera.system;
@@ -276,7 +277,11 @@ namespace tests
             Assert.Equal(f.BackColor, l.BackColor);
             Assert.Equal(8, (int)l.Font.Size);
 
-            Assert.Equal("C# IDE Mobile", HRTools.GetPluginUIName(HRTools.GetPlugin(HRTools.GetAllPlugins(1)[0] + ".DLL")));
+            Assembly plugin = HRTools.GetPlugin(HRTools.GetAllPlugins(1)[0] + ".DLL");
+            using (Form gui = (Form)Activator.CreateInstance(plugin.GetType(HRTools.GetNSName(plugin.GetName().Name) + ".GUI", true)))
+            {
+                Assert.Equal(gui.Text, HRTools.GetPluginUIName(plugin));
+            }
         }
     }
 }
