@@ -549,10 +549,6 @@ namespace csinterpretor
                 if (typeCache.TryGetValue(name, out t)) return t;
             }
             if (name == "void") t = typeof(void);
-            else if (name == "byte") t = typeof(byte);
-            else if (name == "short") t = typeof(short);
-            else if (name == "decimal") t = typeof(decimal);
-            else if (name == "uint") t = typeof(uint);
             else
             {
                 try

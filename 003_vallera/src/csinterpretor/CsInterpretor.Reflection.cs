@@ -107,8 +107,8 @@ namespace csinterpretor
             NetTarget(target, pos, out type, out obj);
             EventInfo ei = type.GetEvent(name, obj == null ? staticFlags : instanceFlags);
             if (ei == null) return false;
-            Delegate d = (Delegate)Coerce(handler, ei.EventHandlerType);
-            if (!(d is Delegate)) throw Error("A " + ei.EventHandlerType.Name + " is expected", pos);
+            Delegate d = Coerce(handler, ei.EventHandlerType) as Delegate;
+            if (d == null) throw Error("A " + ei.EventHandlerType.Name + " is expected", pos);
             if (add) ei.AddEventHandler(obj, d);
             else ei.RemoveEventHandler(obj, d);
             return true;
