@@ -127,6 +127,15 @@ namespace tests
         }
 
         /// <summary>
+        /// Two ListViews sharing a column name, the first with no size.
+        /// </summary>
+        private void AddListViews()
+        {
+            Add("ListView", "0,50", "", "Name,Size");
+            Add("ListView", "0,90", "100,40", "Name");
+        }
+
+        /// <summary>
         /// The text of the code window that the menu path opens.
         /// </summary>
         private string Code(params string[] path)
@@ -172,6 +181,9 @@ namespace tests
         {
             Run(delegate
                 {
+                    Click("bRen");
+                    Click("bEdit");
+                    Assert.Empty(ui.messages);
                     Assert.Equal("form1", Add("Form", "", "", "My form"));
                     Assert.Equal("button1", Add("Button", "10,20", "80,24", "OK"));
                     Assert.Equal(new[] { "form1", "button1" }, Names());
@@ -263,6 +275,7 @@ namespace tests
             Run(delegate
                 {
                     DesignWithMenu("Preview");
+                    AddListViews();
                     windows["Preview"] = delegate(Form f)
                         {
                             Control b = f.Controls[0];
@@ -325,6 +338,7 @@ namespace tests
             Run(delegate
                 {
                     DesignWithMenu("First");
+                    Add("TabControl", "0,40", "100,100", "Page A,Page B");
                     windows["Save As"] = delegate(Form d) { Ui.ChooseFile(d, first); };
                     MenuClick("Edit", "Save");
                     MenuClick("Edit", "Init program");
@@ -335,7 +349,8 @@ namespace tests
 
                     windows["Open"] = delegate(Form d) { Ui.ChooseFile(d, first); };
                     MenuClick("Edit", "Load");
-                    Assert.Equal(new[] { "form1", "button1" }, Names());
+                    Assert.Equal(new[] { "form1", "button1", "tabcontrol1" }, Names());
+                    Assert.Equal(new[] { " ", "Page_A", "Page_B" }, Items(C<ComboBox>("cList")));
 
                     windows["Build project"] = delegate(Form f)
                         {
@@ -352,9 +367,11 @@ namespace tests
                         };
                     windows["Open"] = delegate(Form d) { Ui.ChooseFile(d, first); };
                     MenuClick("Edit", "Project");
+                    Assert.DoesNotContain("Hello", Code("Edit", "Code"));
                 });
             Assert.Contains("button1.Text=\"OK\";", code);
             Assert.Contains("label1.Text=\"Hello\";", code);
+            Assert.Equal(2, code.Split(new[] { "TabControl tabcontrol1 " }, StringSplitOptions.None).Length);
         }
 
         [Fact]
@@ -371,10 +388,20 @@ namespace tests
             Run(delegate
                 {
                     DesignWithMenu("Generated");
+                    AddListViews();
+                    C<ComboBox>("cChoix").SelectedIndex = 5;
+                    Click("bNew");
+                    C<TextBox>("tLoc").Text = "0,140";
+                    RaiseClick(C<PictureBox>("anchorT"));
+                    RaiseClick(C<PictureBox>("anchorR"));
+                    C<ComboBox>("cEven").SelectedIndex = 11;
+                    Click("bAjout");
                     code = Code("Edit", "Code");
                 });
             Assert.Contains("button1.Click += new System.EventHandler(button1_Click);", code);
-            Assert.Equal("Generated|File>Open>Recent|Button button1 OK {X=10,Y=20}", RunGenerated(code));
+            Assert.Contains("textbox1.KeyDown += new System.Windows.Forms.KeyEventHandler(textbox1_KeyDown);", code);
+            Assert.Equal("Generated|File>Open>Recent|Button button1 OK {X=10,Y=20}|ListView listview1  {X=0,Y=50}|" +
+                "ListView listview2  {X=0,Y=90}|TextBox textbox1 Name {X=0,Y=140}", RunGenerated(code));
         }
     }
 }

@@ -1072,7 +1072,10 @@ namespace ControlEditor
 				fonc = "";
 				ajout = "" ;
 				// Each screen is loaded into the shared stctrl and menu tables and then generated
-				// from there.
+				// from there; the editor's own tables are put back afterwards.
+				string[] keepctrl=(string[])stctrl.Clone();
+				string[] keepmenu=(string[])tabmenu.Clone();
+				string[] keepitem=(string[])tabmenuItem.Clone();
 				for(int nj=0;nj<listbox1.Items.Count;nj++)
 				{
 					loadfile(nj);
@@ -1094,6 +1097,9 @@ namespace ControlEditor
 					if (chvga.Checked) codecontrolsform(true);
 					else codecontrolsform(false);
 				}
+				stctrl=keepctrl;
+				tabmenu=keepmenu;
+				tabmenuItem=keepitem;
 				
 				editor.Text = dec + fonc + fmain + ajout + frmmain + ".ShowDialog();" + newLine + "}"+ newLine+ "}" + newLine + "}" ;
 				form1.ShowDialog();
@@ -1110,6 +1116,12 @@ namespace ControlEditor
 			int im = 0 ;
 			int ii = 0 ;
 			string a;
+			for(int i=0;i<Maxtab;i++)
+				stctrl[i]="";
+			for(int i=0;i<MaxMenu;i++)
+				tabmenu[i]="";
+			for(int i=0;i<MaxItem*MaxMenu;i++)
+				tabmenuItem[i]="";
 			StreamReader objReader = File.OpenText(tabform[pr]) ;
 			int jj=0 ;
 			while ((a = objReader.ReadLine()) != null)
@@ -1200,6 +1212,7 @@ namespace ControlEditor
 			int n;
 			bool bl= true ;
 			DialogResult rs ;
+			if (cAjout.SelectedIndex < 0) return ;
 			string s = stctrl[cAjout.SelectedIndex];
 			string[] cc = s.Split('^');
 			if (cc[0] != lChoix.Text)
@@ -1570,6 +1583,7 @@ namespace ControlEditor
 			int ix;
 			int ib;
 			int n=cAjout.SelectedIndex;
+			if (n < 0) return ;
             string contr = stctrl[n];
 			
 			sp = contr.Split('^');
@@ -1628,7 +1642,7 @@ namespace ControlEditor
 					cList.Items.Add(" ") ;
 					contr = sp[5] ;
 					string[] ss = contr.Split(',');
-					if (ss.Length > 1)
+					if (ss.Length > 0)
 					{
 						for (int i=0 ;i< ss.Length ;i++)
 						cList.Items.Add(ReplaceEsp(ss[i])) ;
@@ -1895,6 +1909,8 @@ namespace ControlEditor
 			initcode();
 			StreamReader objReader = File.OpenText(dlg.FileName) ;
 			int jj=0 ;
+			try
+			{
 			while ((a = objReader.ReadLine()) != null)
             {
 				if (a == "//*****Menu*****")
@@ -1931,7 +1947,11 @@ namespace ControlEditor
                     }
                 }
             }
+			}
+			finally
+			{
             objReader.Close();
+			}
 			cAjout.SelectedIndex = 0 ;
 			// Collects page names of TabControls into cList so controls can be assigned to tabs.
 			for(int i=0 ;i< stctrl.Length ;i++)
@@ -1944,7 +1964,7 @@ namespace ControlEditor
 					string[] it = tx.Split(',');
 					for(int pj=0 ;pj<it.Length ;pj++)
                     {
-						cList.Items.Add(it[pj]) ;
+						cList.Items.Add(ReplaceEsp(it[pj])) ;
                     }
                 }
             }
@@ -2087,7 +2107,7 @@ namespace ControlEditor
 								TabPage t1=new TabPage() ;
 								t1.Text = tx ;
 								int t8= int.Parse(st[8]);
-								t1.BackColor=ccolor[t8] ;
+								if (t8 > 0) t1.BackColor=ccolor[t8] ;
 								// Tab pages are keyed by their space-free name, the same value
 								// stored in field 28 of child controls.
 								Lctrl.Add(ReplaceEsp(s2[j]),t1);
@@ -2192,7 +2212,7 @@ namespace ControlEditor
 							for (int ii=0; ii < s2.Length ; ii++)
 							{
 								String sa = s2[ii];
-                                Lcolumn.Add(sa,new ColumnHeader());
+                                Lcolumn[sa]=new ColumnHeader();
 								Lcolumn[sa].Text = s2[ii];
 								Lcolumn[sa].Width = width;
 								l1.Columns.Add(Lcolumn[sa]) ;
@@ -2685,11 +2705,11 @@ namespace ControlEditor
 						{
 							string[] s2 = s1[5].Split(',');
 							string[] s21 = s1[4].Split(',');
-							int iw = int.Parse(s21[0]);
-							int wc = iw / s2.Length;
+							int wc = 20;
+							if (s1[4] != "") wc = int.Parse(s21[0]) / s2.Length;
 							for (int i0 = 0; i0 < s2.Length; i0++)
 							{
-								string sa = "columnHeader" + i0.ToString();
+								string sa = s1[1] + "columnHeader" + i0.ToString();
 								fmain = fmain + "ColumnHeader " + sa + "= new ColumnHeader();" + newLine;
 								fmain = fmain + sa + ".Text=\"" + s2[i0] + "\";" + newLine;
 								fmain = fmain + sa + ".Width = " + wc + ";" + newLine;
@@ -2758,8 +2778,12 @@ namespace ControlEditor
                     {
 						int t29 = int.Parse(s1[29]);
 						evn=tbeven[t29];
-						fonc= fonc + newLine + "static void "+ s1[1] + "_" + evn + mcl ;
-						fmain = fmain + s1[1] + "." + evn + " += new System.EventHandler(" + s1[1]  + "_" + evn + ");" + newLine ;
+						// Key events take their own delegate and event argument types.
+						string kd = "System.";
+						if (evn == "KeyPress") kd = "System.Windows.Forms.KeyPress";
+						else if (evn == "KeyUp" || evn == "KeyDown") kd = "System.Windows.Forms.Key";
+						fonc= fonc + newLine + "static void "+ s1[1] + "_" + evn + mcl.Replace("System.EventArgs", kd + "EventArgs") ;
+						fmain = fmain + s1[1] + "." + evn + " += new " + kd + "EventHandler(" + s1[1]  + "_" + evn + ");" + newLine ;
                     }
 					if (s1[7] != "0")
                     {
@@ -2823,7 +2847,7 @@ namespace ControlEditor
 						if (s1[19]=="1")
                         {
 							if (babc)
-								tx=" | " ;
+								tx=" | AnchorStyles." ;
 							else
 								tx="";
 							fmain = fmain + tx + "Left";
@@ -2832,7 +2856,7 @@ namespace ControlEditor
 						if (s1[20]=="1")
                         {
 							if (babc)
-								tx=" | " ;
+								tx=" | AnchorStyles." ;
 							else
 								tx="";
 							fmain = fmain + tx + "Bottom";
@@ -2841,7 +2865,7 @@ namespace ControlEditor
 						if (s1[21]=="1")
                         {
 							if (babc)
-								tx=" | " ;
+								tx=" | AnchorStyles." ;
 							else
 								tx = "";
 							fmain = fmain + tx + "Right";
