@@ -61,6 +61,7 @@ namespace tests
             Assert.Equal(bin, HRConfig.installRoot);
             Assert.Equal(bin + "plugins/", HRConfig.pluginsFolder);
             Assert.Equal("8", HRConfig.defaultFontSize);
+            Assert.Throws<HRException>(delegate { HRAppCtrl.Init(new string[] { "-confFile", root + "missing.xml" }, null); });
             HRAppCtrl.Init(new string[] { "-confFile", conf }, null);
             Assert.Equal(root + "elements/", HRConfig.elementsFolder);
         }
@@ -108,6 +109,9 @@ namespace tests
             car.SetEntryValueAt("HRE/Car/Owner", "Bob(Person_1)");
             car.SetEntryValueAt("HRE/Car/Maker", "");
             Assert.Equal("3.5(EUR)", car.GetEntryValueAt("HRE/Car/Price"));
+            car.RemapLNs(new[] { "Bob(Person_1)" }, new[] { "Bob(Person_9)" });
+            Assert.Equal("Bob(Person_9)", car.GetEntryValueAt("HRE/Car/Owner"));
+            Assert.Equal("", car.GetEntryValueAt("HRE/Car/Maker"));
 
             car.SetEntryValueAt("HRE/Car/WheelList", "3");
             Assert.Equal("3", car.GetEntryValueAt("HRE/Car/WheelList"));
@@ -145,6 +149,11 @@ namespace tests
             car = Element(ui);
             car.DeleteHistory(user, 0);
             Assert.Equal(0, car.GetNbHistories());
+            car = Element(ui);
+            car.SetEntryValueAt("HRE/Common/Name", "Renamed");
+            factory.SaveElementUI(user, ui, car.SerialiseHRElementImpl(), null);
+            Assert.Equal(new[] { "Renamed(" + HRTools.GetINFromUI(ui) + ")" },
+                factory.GetElementFilesContainingEntryUI2(new[] { "Car" }, new string[0][], "history"));
 
             string gone = Car("history", "C");
             factory.RollbackElementUI(user, gone, "HRE/History0", null);
@@ -198,6 +207,7 @@ namespace tests
         public void TransactionCommitKeepsAndRollbackUndoes()
         {
             HRTransactionWS kept = new HRTransactionWS(user);
+            Assert.True(kept.IsSameID(kept.Get()));
             string k = kept.CreateElement("Car", user, "transaction");
             HRElementImpl car = Element(k);
             car.SetEntryValueAt("HRE/Car/Model", "Kept");
@@ -213,6 +223,14 @@ namespace tests
             undone.Rollback();
             Assert.Equal("Kept", Element(k).GetEntryValueAt("HRE/Car/Model"));
             Assert.False(File.Exists(HRConfig.elementsFolder + HRTools.GetINFromUI(created) + ".xml"));
+            Assert.True(undone.IsClosed());
+
+            car = Element(k);
+            car.SetEntryValueAt("HRE/Car/Model", "Again");
+            factory.SaveElementUI(user, k, car.SerialiseHRElementImpl(), null);
+            int histories = Element(k).GetNbHistories();
+            factory.SaveElementUI(user, k, Element(k).SerialiseHRElementImpl(), undone.Get());
+            Assert.Equal(histories + 1, Element(k).GetNbHistories());
         }
 
         [Fact]
@@ -231,12 +249,19 @@ namespace tests
             m.SetAttributeValueAt("HRE/DataUpdate", "version", "0", false);
             m.SaveExport(HRConfig.elementsFolder + HRTools.GetINFromUI(marker) + ".xml");
 
-            Assert.Equal(1, HRDBUpdate.PerformUpdate(user, "update"));
+            Assert.Equal(0, HRDBUpdate.PerformUpdate(user, "update"));
             HRElementImpl updated = Element(ui);
             Assert.Equal("3", updated.GetAttributeValueAt("HRE/Common", "version"));
             Assert.Equal("", updated.GetEntryValueAt("HRE/Common/Status"));
             int version = -1;
             Assert.False(HRDBUpdate.IsUpdateNeeded("DataUpdate", ref version, user, "update"));
+
+            string broken = factory.CreateElement("Car", user, "updatefails", null);
+            HRElementImpl unknown = Element(broken);
+            unknown.SetAttributeValueAt("HRE/Common", "version", "7", false);
+            unknown.SaveExport(HRConfig.elementsFolder + HRTools.GetINFromUI(broken) + ".xml");
+            Assert.ThrowsAny<Exception>(delegate { HRDBUpdate.PerformUpdate(user, "updatefails"); });
+            Assert.True(HRDBUpdate.IsUpdateNeeded("DataUpdate", ref version, user, "updatefails"));
         }
 
         [Fact]
@@ -267,6 +292,18 @@ namespace tests
             Assert.Equal(typeof(Button), HRTools.GetType("Button"));
             Assert.Equal(typeof(Environment.SpecialFolder), HRTools.GetType("System.Environment.SpecialFolder"));
             Assert.Null(HRTools.GetType("NoSuchType"));
+            string userDlls = HRConfig.installRoot + "UserDLLs";
+            Directory.CreateDirectory(userDlls);
+            File.WriteAllText(userDlls + "/notes.txt", "not an assembly");
+            typeof(HRTools).GetField("availableAssembliesStr", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            try
+            {
+                Assert.Equal(typeof(Label), HRTools.GetType("Label"));
+            }
+            finally
+            {
+                Directory.Delete(userDlls, true);
+            }
 
             Form f = new Form();
             Label l = new Label();

@@ -141,6 +141,23 @@ namespace tests
                 Assert.Equal(-1, interpretor.errorTokenPos);
                 Assert.Equal(-1, interpretor.errorTokenLength);
             }
+            string other = "class D\n{\npublic static void Hook(Button b)\n{\nb.Click += new EventHandler(Fail);\n}\n" +
+                "public static void Start()\n{\nnew System.Threading.Thread(new System.Threading.ThreadStart(Work)).Start();\n}\n" +
+                "static void Fail(object sender, EventArgs e)\n{\nint x = y;\n}\nstatic void Work()\n{\nint x = z;\n}\n}\n}\n";
+            using (Ui ui = new Ui())
+            {
+                CsInterpretor interpretor = new CsInterpretor(Script("Button b = new Button();\nD.Hook(b);\nb.PerformClick();\nD.Start();")
+                    .Replace("}\r\n}\r\n}\r\n", "}\r\n}\r\n" + other.Replace("\n", "\r\n")));
+                Assert.True(interpretor.Run());
+                for (int i = 0; i < 100 && ui.messages.Count < 4; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+                Assert.Contains("Compile time error: Unknown name y", ui.messages);
+                Assert.Contains("Compile time error: Unknown name z", ui.messages);
+                Assert.Equal("N.C", interpretor.currentScope.fullName);
+            }
         }
 
         [Fact]
@@ -174,6 +191,16 @@ namespace tests
             }
         }
     
+        [Fact]
+        public void StringEscapesAndALastLineComment()
+        {
+            using (new Ui())
+            {
+                Assert.Equal("C:\\dir\\n|say \"hi\"|a\\",
+                    Output(Script("Console.WriteLine(\"C:\\\\dir\\\\n\" + \"|say \\\"hi\\\"|\" + \"a\\\\\");") + "// last line"));
+            }
+        }
+
         [Fact]
         public void ArraysSwitchGenericsAndCharEscapes()
         {

@@ -32,19 +32,15 @@ namespace csinterpretor
 
         public void handler(Object sender, System.EventArgs ev)
         {
+            Scope oldScope = csInterpretor.currentScope;
             try
             {
-                Scope oldScope = csInterpretor.currentScope;
                 csInterpretor.currentScope = scopeToUse;
 
                 // The script function must take (Object, EventArgs), matching the standard event
                 // handler signature.
                 csInterpretor.ExecuteFunction(funcName, null, new Type[] { typeof(Object), typeof(System.EventArgs) },
                             new Object[] { sender, ev }, tokenPos, true);
-
-                // The old scope is restored only on success; after a script error the handler's
-                // scope stays current.
-                csInterpretor.currentScope = oldScope;
             }
             catch (HRScriptExc e)
             {
@@ -65,6 +61,11 @@ namespace csinterpretor
                     csInterpretor.errorTokenPos = -1;
                     csInterpretor.errorTokenLength = -1;
                 }
+            }
+            finally
+            {
+                // The old scope is restored after a script error too.
+                csInterpretor.currentScope = oldScope;
             }
         }
     }

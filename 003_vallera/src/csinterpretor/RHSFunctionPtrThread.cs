@@ -24,15 +24,10 @@ namespace csinterpretor
         {
             try
             {
-                Scope oldScope = csInterpretor.currentScope;
-                csInterpretor.currentScope = func.fScope;
-
                 // Null argument types and values mean the function is called with no parameters.
-                csInterpretor.ExecuteFunction(func.fName, null, null, null, tokenPos, true);
-
-                // The old scope is restored only on success; after a script error the function's
-                // scope stays current.
-                csInterpretor.currentScope = oldScope;
+                // Its scope is passed on instead of being set as currentScope, which the script's
+                // own thread uses meanwhile.
+                csInterpretor.ExecuteFunction(func.fName, func.fScope, null, null, tokenPos, true);
             }
             catch (HRScriptExc e)
             {

@@ -155,7 +155,7 @@ namespace csinterpretor
                         if (tokens[tokens.Count - 1].Equals(globalisers[globalizerN]))
                         {
                             pos = cur + globalisers[globalizerN].Length;
-                            if (pos >= processingScript.Length)
+                            if (pos >= processingScript.Length && !globalisers[globalizerN + 1].Equals("\n"))
                             {
                                 throw new HRException("Missing closing 'globalisers' to match at " +
                                     GetCharPos((tokensPos.Count - 1)), true);
@@ -165,14 +165,22 @@ namespace csinterpretor
                             {
 
                                 cur = processingScript.IndexOf(globalisers[globalizerN + 1], cur2);
+                                // A line comment or region on the last line ends with the script.
+                                if (cur == -1 && globalisers[globalizerN + 1].Equals("\n"))
+                                {
+                                    cur = processingScript.Length;
+                                }
                                 if (cur == -1)
                                 {
                                     throw new HRException("Missing closing quotes to match at " +
                                         GetCharPos(tokensPos.Count - 1), true);
                                 }
-                                // A quote directly after a backslash does not close the string, so
-                                // scanning goes on past it.
-                                if (globalisers[globalizerN].Equals("\"") && processingScript[cur - 1] == '\\')
+                                // A quote after an odd number of backslashes is escaped and does not
+                                // close the string, so scanning goes on past it; "\\" before it is
+                                // an escaped backslash.
+                                int slashes = 0;
+                                while (processingScript[cur - 1 - slashes] == '\\') slashes++;
+                                if (globalisers[globalizerN].Equals("\"") && slashes % 2 == 1)
                                 {
                                     cur2 = cur + 1;
                                 }
@@ -203,6 +211,9 @@ namespace csinterpretor
                                     // The result of this call is discarded, so it has no effect on
                                     // the token.
                                     Uri.EscapeUriString(tokens[tokens.Count - 1]);
+                                    // An escaped backslash is set aside first, so it can't start
+                                    // another escape such as "\n".
+                                    tokens[tokens.Count - 1] = tokens[tokens.Count - 1].Replace("\\\\", "\uFFFF");
                                     tokens[tokens.Count - 1] = tokens[tokens.Count - 1].Replace("\\r\\n", HRTools.newLine);
                                     tokens[tokens.Count - 1] = tokens[tokens.Count - 1].Replace("\\n", HRTools.newLine);
                                     tokens[tokens.Count - 1] = tokens[tokens.Count - 1].Replace("\\r", HRTools.newLine);
@@ -214,7 +225,7 @@ namespace csinterpretor
                                     tokens[tokens.Count - 1] = tokens[tokens.Count - 1].Replace("\\v", "\v");
 
                                     tokens[tokens.Count - 1] = tokens[tokens.Count - 1].Replace("\\\"", "\"");
-                                    tokens[tokens.Count - 1] = tokens[tokens.Count - 1].Replace("\\", "\\");
+                                    tokens[tokens.Count - 1] = tokens[tokens.Count - 1].Replace("\uFFFF", "\\");
                                 }
 
 

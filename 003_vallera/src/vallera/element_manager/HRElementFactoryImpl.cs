@@ -192,6 +192,14 @@ namespace vallera.element_manager
                         string name2 = elem.GetEntryValueAt("HRE/Common/Name");
                         searchOptimise.Rows.Add(new string[] { name, corp, name2 });
                     }
+                    else
+                    {
+                        // A saved element may carry a new Corp or Name, so its row is read again.
+                        HRElementImpl elem = new HRElementImpl();
+                        elem.Load(name, false, false);
+                        searchOptimise.Select("FileName = '" + EscapeFilterValue(name) + "'")[0].ItemArray =
+                            new object[] { name, elem.GetEntryValueAt("HRE/Common/Corp"), elem.GetEntryValueAt("HRE/Common/Name") };
+                    }
                 }
                 else
                 {
@@ -427,9 +435,9 @@ namespace vallera.element_manager
             {
                 if (matcher[i][1] != null)
                 {
-                    // The caller's matcher array is changed in place. Running twice turns an
-                    // existing "\r\n" into "\r\r\n".
-                    matcher[i][1] = matcher[i][1].Replace("\n", "\r\n");
+                    // The caller's matcher array is changed in place; a "\r\n" already there
+                    // stays as it is.
+                    matcher[i][1] = matcher[i][1].Replace("\r\n", "\n").Replace("\n", "\r\n");
                 }
             }
 

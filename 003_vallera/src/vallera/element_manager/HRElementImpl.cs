@@ -559,7 +559,7 @@ namespace vallera.element_manager
                 // If there's nothing left, indicate Element deletion
                 if (nbHistories == 0)
                 {
-                    HRTools.GetHRElementFactory().DeleteElementUI(xmlFileName + "(" + GetEntryValueAt("HRE/Common/Name") + ")");
+                    HRTools.GetHRElementFactory().DeleteElementUI(GetEntryValueAt("HRE/Common/Name") + "(" + xmlFileName + ")");
                 }
             }
         }
@@ -697,6 +697,9 @@ namespace vallera.element_manager
                     // Append an extra history marker when the transaction is closed
                     if (transaction != null && transaction.EndsWith("_closed"))
                     {
+                        // It takes the next free number. historyCpt is not counted when nothing
+                        // changed, since the identical document was dropped whole above.
+                        historyCpt = GetNbHistories() - 1;
                         XmlElement hInd = commonDoc.CreateElement("HRE");
                         // 1 - HRE and attributes only
                         XmlAttribute attrib = commonDoc.CreateAttribute("date");
@@ -1271,8 +1274,9 @@ namespace vallera.element_manager
                     if (GetAttributeValueAt(i, "t").EndsWith("ln"))
                     {
                         // Indexes newNames at the position where the current link appears in
-                        // oldNames. A link that is not found gives -1, which is out of range.
+                        // oldNames. A link that is not found there is left as it is.
                         int po = Array.IndexOf(oldNames, GetEntryValueAt(i));
+                        if (po < 0) continue;
                         String ne = HRTools.GetUNFromUI(GetEntryValueAt(i)) + "(" + HRTools.GetINFromUI(newNames[po]) + ")";
                         SetEntryValueAt(i, ne);
                     }

@@ -85,7 +85,8 @@ namespace vallera.element_manager
         {
             // Only the numeric part is compared, so "_open" and "_closed" forms of one transaction
             // match.
-            if(double.Parse(tr.Split('_')[0]) == tid)
+            // tid goes through the same text form as Get, whose digits are fewer than a double's.
+            if(double.Parse(tr.Split('_')[0]) == double.Parse("" + tid))
                 return true;
             return false;
         }
@@ -114,10 +115,11 @@ namespace vallera.element_manager
             for (int i = 0; i < hitElems.Count; i++)
             {
                 HRElementImpl elem = new HRElementImpl(HRTools.GetHRElemFactoryWS().GetElementIN(hitElems[i]));
-                // Status is not changed here, and Get is read on every pass, so the server
-                // receives the current open or closed form.
+                // Get is read on every pass, so the server receives the form the transaction had
+                // before; it is closed once its elements are rolled back.
                 HRTools.GetHRElemFactoryWS().RollbackElementUI(user, elem.GetUI(), null, Get());
             }
+            status = CLOSED;
         }
 
         public String CreateElement(String metaElementName, String user, String corp)

@@ -33,16 +33,17 @@ namespace vallera.system
                 HRConfig.installRoot = distrib;
 
                 // Arguments are read in pairs, so a "-confFile" switch only counts at an even
-                // index. A trailing "-confFile" with no value throws, and the empty catch below
-                // swallows that, leaving settings unloaded.
+                // index. A trailing "-confFile" with no value throws, and so do settings that can't
+                // be loaded: the start stops there with the cause attached.
                 for(int i = 0; i < args.Length; i = i+2)
                     if(args[i] == "-confFile")
                         HRConfig.confFile = args[i+1];
                 
                 HRConfig.LoadConfig();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                throw new HRException("Failed to load the settings from " + HRConfig.confFile, e, false);
             }
 	    }
     }

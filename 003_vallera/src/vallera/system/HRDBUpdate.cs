@@ -25,6 +25,10 @@ namespace vallera.system {
             // Update plugins data
             UpdateElements(userName, corpName);
 
+            // The marker at the current version is written once every update has run, so an
+            // update that fails is performed again next time.
+            HRElementFactoryImpl.GetInstance().CreateElement("DataUpdate", userName, corpName, null);
+
             return olderVersion;
         }
 
@@ -59,15 +63,15 @@ namespace vallera.system {
                     updateNeeded = false;
                 }
                 else {
-                    // An outdated marker is deleted and a fresh one is created below at the
-                    // current version.
+                    // An outdated marker is deleted; PerformUpdate creates a fresh one at the
+                    // current version once the update has run.
                     HRElementFactoryImpl.GetInstance().DeleteElementUI(neweste_file);
                 }
+                // Hands back the version the data had.
+                curVersion = versionDB;
             }
 
             if (!updateNeeded) return false;
-
-            HRElementFactoryImpl.GetInstance().CreateElement(metaElementName, userName, corpName, null);
 
             return true;
         }

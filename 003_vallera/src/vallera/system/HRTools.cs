@@ -94,11 +94,12 @@ namespace vallera.system {
                         // last index backwards keeps the source order.
                         dl[j].Attributes.RemoveAll();
                         for (int k = sl[i].Attributes.Count - 1; k >= 0; k--)
-                            dl[j].Attributes.Prepend(sl[i].Attributes[k]);
+                            dl[j].Attributes.Prepend((XmlAttribute)dl[j].OwnerDocument.ImportNode(sl[i].Attributes[k], true));
                         // Text is copied only when one side holds a single text node, so elements
                         // with mixed or nested children keep their own content.
-                        if ((dl[j].ChildNodes.Count == 1 && dl[j].ChildNodes[0].NodeType == XmlNodeType.Text) ||
-                            (sl[i].ChildNodes.Count == 1 && sl[i].ChildNodes[0].NodeType == XmlNodeType.Text)) {
+                        if (((dl[j].ChildNodes.Count == 1 && dl[j].ChildNodes[0].NodeType == XmlNodeType.Text) ||
+                            (sl[i].ChildNodes.Count == 1 && sl[i].ChildNodes[0].NodeType == XmlNodeType.Text)) &&
+                            dl[j].SelectSingleNode("*") == null) {
                             dl[j].InnerText = sl[i].InnerText;
                         }
                     }
@@ -204,10 +205,14 @@ namespace vallera.system {
                 for (int i = 0; i < compFiles.Length; i++) {
                     AssemblyName an = new AssemblyName();
                     an.CodeBase = compFiles[i];
-                    // Every file in the folder is loaded; a file that is not an assembly throws
-                    // and leaves the cache unset.
-                    Assembly a = Assembly.Load(an);
-                    aa.Add(a);
+                    // Every file in the folder is loaded; a file that is not an assembly (a config
+                    // or symbols file) is skipped.
+                    try {
+                        Assembly a = Assembly.Load(an);
+                        aa.Add(a);
+                    }
+                    catch (BadImageFormatException) {
+                    }
                 }
             }
 
@@ -310,7 +315,7 @@ namespace vallera.system {
                             t = Type.GetType(usings[j] + "." + typeName + "," + asms[i]);
                             if (t != null) return t;
                             else {
-                                t = Type.GetType(typeNameNested + "," + asms[i]);
+                                t = Type.GetType(usings[j] + "." + typeNameNested + "," + asms[i]);
                                 if (t != null) return t;
                             }
                         }
