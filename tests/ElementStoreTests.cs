@@ -189,6 +189,7 @@ namespace tests
             Assert.Equal(new[] { HRTools.GetINFromUI(b) }, factory.GetElementFilesLinkedTo(a, "pair"));
             Assert.Equal(new[] { HRTools.GetINFromUI(a), HRTools.GetINFromUI(c) }, factory.GetElementFilesLinkedTo(b, "pair"));
             Assert.Empty(factory.GetElementFilesLinkedTo(a, "other"));
+            Assert.Equal(5, factory.GetElementFilesContainingEntryUI2(new[] { "Link1to1", "Car" }, new string[0][], "links").Length);
         }
 
         [Fact]
