@@ -19,15 +19,21 @@ namespace vallera.system {
             if (!IsUpdateNeeded("DataUpdate", ref olderVersion, userName, corpName))
                 return olderVersion;
 
-            // Update common elements (Common DLL)
-            UpdateCommonElements(userName, corpName);
+            try {
+                // Update common elements (Common DLL)
+                UpdateCommonElements(userName, corpName);
 
-            // Update plugins data
-            UpdateElements(userName, corpName);
-
-            // The marker at the current version is written once every update has run, so an
-            // update that fails is performed again next time.
-            HRElementFactoryImpl.GetInstance().CreateElement("DataUpdate", userName, corpName, null);
+                // Update plugins data
+                UpdateElements(userName, corpName);
+            }
+            catch (Exception) {
+                // The marker IsUpdateNeeded wrote at the current version is taken back, so an
+                // update that failed is performed again next time.
+                string[] markers = HRElementFactoryImpl.GetInstance().GetElementFilesFromMetaUI("DataUpdate", corpName);
+                for (int i = 0; i < markers.Length; i++)
+                    HRElementFactoryImpl.GetInstance().DeleteElementUI(markers[i]);
+                throw;
+            }
 
             return olderVersion;
         }
@@ -63,8 +69,8 @@ namespace vallera.system {
                     updateNeeded = false;
                 }
                 else {
-                    // An outdated marker is deleted; PerformUpdate creates a fresh one at the
-                    // current version once the update has run.
+                    // An outdated marker is deleted and a fresh one is created below at the
+                    // current version.
                     HRElementFactoryImpl.GetInstance().DeleteElementUI(neweste_file);
                 }
                 // Hands back the version the data had.
@@ -72,6 +78,8 @@ namespace vallera.system {
             }
 
             if (!updateNeeded) return false;
+
+            HRElementFactoryImpl.GetInstance().CreateElement(metaElementName, userName, corpName, null);
 
             return true;
         }
